@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class StartingSequence : MonoBehaviour
+{
+    public MenuPanel main;
+
+    void Go()
+    {
+        main.Open();
+    }
+}
