@@ -17,14 +17,16 @@ public class MultiplayerInfoPopup : PopUp
     }
 
 	/// <summary>
-	/// Overrides Open without calling base.Open, so this popup does not run the base opening
-	/// behaviour.
+	/// Opens the popup and starts the search for an opponent, which Close cancels.
 	/// </summary>
 	public override void Open()
 	{
         AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
         player.CallStatic("logi", new object[] { "MultiplayerInfoPopup Open dfdg3467865" });
         player.CallStatic("showPosAds", new object[] { "rankclick", "MultiplayerInfoPopup Open rankclick dfst34" });
+        base.Open();
+        MatchmakingManager.instance.shouldBeSearching = true;
+        MatchmakingManager.instance.SearchForGames();
     }
 
 	public override void Close()

@@ -261,6 +261,8 @@ public class SurvivalManager : MonoBehaviour
 		
 		SetupManager.UpdateMastery(NpcManager.instance.numberOfWaves);
 		SetupManager.lastScore = score;
+		// A rewarded video on the game-over screen doubles the souls of this game.
+		SetupManager.doubledSoulAmount = soulsGained;
 		
 		// Signed-in players send the score and keep a daily best. Everyone else keeps only a local
 		// best.
