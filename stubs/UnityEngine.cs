@@ -89,6 +89,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         /// <summary>Calls the named method, private ones too, on every component that has it.</summary>
         public void SendMessage(string methodName, object value = null)

@@ -10,7 +10,7 @@ static class Program
         int httpPort = Port("HTTP_PORT", 5080), matchPort = Port("MATCH_PORT", 1946);
         MatchServer.Start(matchPort);
         HttpServer.Start(httpPort);
-        // Serves until stdin closes or the process is killed.
-        while (Console.ReadLine() != null) { }
+        // Serves until the process is stopped.
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
     }
 }

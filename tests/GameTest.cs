@@ -1,0 +1,33 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, on fresh saved state: scene 0, then the main menu.
+/// </summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        Engine.Reset(Path.GetTempFileName());
+        Random.InitState(1);
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        Engine.Run(1);
+    }
+
+    /// <summary>One line of host input: a tap, wait, press, post, type or show.</summary>
+    protected static string Do(string line) => Program.Command(line);
+
+    protected static T Find<T>(int index = 0) where T : Component => (T)Program.Find(typeof(T).Name + "[" + index + "]");
+
+    /// <summary>Loads scene index + 1 through SceneLoader, as the screens' buttons do, and lets it settle.</summary>
+    protected static void Load(int index)
+    {
+        SceneLoader.instance.LoadScene(index);
+        Engine.Run(1.5f);
+    }
+}
