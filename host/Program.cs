@@ -127,6 +127,9 @@ public static class Program
         if (g.GetComponents<Component>().Length == 1 && g.transform.childCount == 0) parts.Add("shown");
         if (parts.Count > 0) lines.Add(path + ": " + string.Join(", ", parts));
         foreach (Transform child in g.transform)
-            if (child.gameObject.activeSelf) Describe(child.gameObject, path, lines);
+        {
+            var faded = child.GetComponent<CanvasGroup>();
+            if (child.gameObject.activeSelf && (faded == null || faded.alpha > 0 || faded.blocksRaycasts)) Describe(child.gameObject, path, lines);
+        }
     }
 }

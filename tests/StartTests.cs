@@ -19,6 +19,6 @@ public class StartTests : GameTest
         Assert.Single(Object.FindObjectsOfType<SceneLoader>());
         Assert.Single(Object.FindObjectsOfType<ShopManager>());
         Assert.Single(Object.FindObjectsOfType<SetupManager>());
-        Assert.Single(Engine.Roots.Where(r => r.name == "RewardCanvas"));
+        Assert.Single(Engine.Roots, r => r.name == "RewardCanvas");
     }
 }
