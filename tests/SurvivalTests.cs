@@ -79,6 +79,22 @@ public class SurvivalTests : GameTest
         Assert.Equal(1, Engine.loadedScene);
     }
 
+    [Fact]
+    public void TheCooldownBarsFollowTheWeaponsLightningAndSlowTimeStats()
+    {
+        Play();
+        Engine.Run(1);
+        Assert.Equal(0, Find<CooldownTimer>().fill.fillAmount);
+        Assert.False(Find<CooldownTimer>(1).gameObject.activeSelf);
+        Do("SurvivalManager.ItemsClicked");
+        Engine.Run(1.5f);
+        SetupManager.items["claws4"].Equip();
+        Do("ItemsPanel.SurvivalClicked");
+        Engine.Run(1.5f + 5);
+        Assert.InRange(Find<CooldownTimer>().fill.fillAmount, 0.45f, 0.55f);
+        Assert.InRange(Find<CooldownTimer>(1).fill.fillAmount, 0.2f, 0.3f);
+    }
+
     static int ObscuredSouls() => CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("souls");
 
     [Fact]
