@@ -35,8 +35,6 @@ public static class Program
             case "wait":
                 Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return "t = " + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + " s";
-            case "dbg":
-                return string.Join("\n", Engine.Roots.SelectMany(Tree).Select(g => g.name + " " + g.activeInHierarchy + " " + string.Join(",", g.GetComponents<Component>().Select(c => c.GetType().Name))));
             case "show":
                 return Show();
             case "press":
