@@ -24,6 +24,7 @@ public static class Program
             Console.WriteLine("> " + line);
             Console.WriteLine(Command(line.Trim()));
         }
+        HttpManager.instance?.Settle();
     }
 
     /// <summary>Runs one line of input and says what came of it.</summary>
@@ -33,7 +34,12 @@ public static class Program
         switch (words[0])
         {
             case "wait":
-                Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                // Frames on simulated time; each lets the game server's answers in, as real time would.
+                for (float t = 0, s = float.Parse(words[1], CultureInfo.InvariantCulture); t < s - Engine.step / 2; t += Engine.step)
+                {
+                    Engine.Frame();
+                    HttpManager.instance?.Settle();
+                }
                 return "t = " + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + " s";
             case "dbg":
                 return string.Join("\n", Engine.Roots.SelectMany(Tree).Select(g => g.name + " " + g.activeInHierarchy + " " + string.Join(",", g.GetComponents<Component>().Select(c => c.GetType().Name))));

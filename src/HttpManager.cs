@@ -18,7 +18,7 @@ public class HttpManager : MonoBehaviour
     public delegate void Callback(string data);
 
     static readonly HttpClient client = new HttpClient();
-    static readonly string url = (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://localhost:5080/").TrimEnd('/') + "/";
+    static string url => (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://localhost:5080/").TrimEnd('/') + "/";
 
     private readonly ConcurrentQueue<Action> answers = new ConcurrentQueue<Action>();
     private Task last = Task.CompletedTask;
@@ -42,6 +42,12 @@ public class HttpManager : MonoBehaviour
         {
             a();
         }
+    }
+
+    // Lets the requests sent so far finish (at most 10 s), so that the host's waits see the answers.
+    public void Settle()
+    {
+        last.Wait(10000);
     }
 
     public void GetStartupData(Callback callback)

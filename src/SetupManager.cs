@@ -134,6 +134,11 @@ public class SetupManager : MonoBehaviour
     {
         socialId = id;
         ObscuredPrefs.SetString("socialId", id);
+        // Without a duel name the server keeps the sign-in name; OnPlayerData brings it back later.
+        if (string.IsNullOrEmpty(playerName))
+        {
+            playerName = Social.localUser.userName;
+        }
     }
 
     /// <summary>

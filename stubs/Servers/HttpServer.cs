@@ -26,6 +26,8 @@ public static class HttpServer
 
     public static IDisposable Start(int port)
     {
+        // A server starts with no players.
+        lock (players) players.Clear();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://localhost:" + port + "/");
         listener.Start();
