@@ -66,6 +66,8 @@ public static class Program
     {
         int dot = words[0].LastIndexOf('.');
         if (dot < 0) return "unknown command";
+        // The loading screen blocks taps while a scene changes, as it does in the game.
+        if (SceneLoader.instance != null && SceneLoader.instance.cg.blocksRaycasts) return "blocked by the loading screen";
         Component component = Find(words[0].Substring(0, dot));
         if (component == null) return "no " + words[0].Substring(0, dot) + " in the scene";
         string name = words[0].Substring(dot + 1);

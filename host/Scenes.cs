@@ -101,6 +101,7 @@ public static class Scenes
         var loader = Add<SceneLoader>("SceneLoader", loaderCanvas);
         loader.cg = loader.gameObject.AddComponent<CanvasGroup>();
         loader.cg.alpha = 0;
+        loader.cg.blocksRaycasts = false;
         loader.loadingText = Txt("LoadingText", loader.transform);
         loader.pingPongEffect = Add<PingPongEffect>("LoadingIcon", loader.transform);
         loader.pingPongEffect.speed = 5;
