@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,6 +15,8 @@ public abstract class GameTest
     {
         Engine.Reset(Path.GetTempFileName());
         Random.InitState(1);
+        // The store is static in ShopManager: a fresh one for this test's ShopManager.
+        typeof(ShopManager).GetField("storeController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         SceneManager.LoadScene(0);
         Engine.Run(1);
