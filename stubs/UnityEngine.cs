@@ -446,7 +446,8 @@ namespace UnityEngine
 
     public class CanvasGroup : Component
     {
-        public float alpha = 1;
+        float opacity = 1;
+        public float alpha { get => opacity; set => opacity = Math.Clamp(value, 0, 1); }
         public bool blocksRaycasts = true, interactable = true;
     }
 
