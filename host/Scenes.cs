@@ -329,7 +329,7 @@ public static class Scenes
             panel.packButtons[i] = pack;
         }
 
-        // packItems: 0 the jades, 1 to 11 the stones, 12 a dropped cloak, skin or pose.
+        // packItems: 0 the jades, 1 to 10 the stones, 12 a dropped cloak, skin or pose.
         panel.packItemsCanvas = Go("OpenedPack", p).AddComponent<CanvasGroup>();
         panel.smallPackItems = new PackItemObject[10];
         panel.packItems = new PackItemObject[13];
