@@ -41,6 +41,9 @@ public static class Program
                     HttpManager.instance?.Settle();
                 }
                 return "t = " + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + " s";
+            case "pause":
+                foreach (var b in Engine.Live().ToArray()) Engine.Call(b, "OnApplicationPause", true);
+                return "paused";
             case "show":
                 return Show();
             case "press":

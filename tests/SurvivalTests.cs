@@ -39,6 +39,8 @@ public class SurvivalTests : GameTest
         Assert.Equal(80, (int)Manager.score);
         Engine.Run(2);
         Assert.Equal("6", Manager.soulsGainedText.text);
+        Do("pause");
+        Assert.True(Manager.settingsPop.isOpen);
     }
 
     [Fact]
