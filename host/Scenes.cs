@@ -95,7 +95,8 @@ public static class Scenes
         Add<OpeningSceneManager>("OpeningSceneManager", null);
     }
 
-    static void Persistent()
+    // The persistent managers; returns the scene's shop popup.
+    static PopUp Persistent()
     {
         var loaderCanvas = Go("LoaderCanvas", null).transform;
         var loader = Add<SceneLoader>("SceneLoader", loaderCanvas);
@@ -141,17 +142,18 @@ public static class Scenes
         shop.prefab.sprites = Sprites("ShopJades", 4);
 
         Pop<GotRewardPopup>("GotRewardPopup", Go("RewardCanvas", null).transform, true);
+        return shop.popup;
     }
 
     static void MainMenu()
     {
-        Persistent();
+        PopUp shopPopup = Persistent();
         var menu = Go("MainMenu", null).transform;
         Background(menu);
         var panel = Add<MainMenuPanel>("MainMenuPanel", menu);
         panel.singleRanking = Txt("SingleRanking", panel.transform);
         panel.multiRanking = Txt("MultiRanking", panel.transform);
-        panel.storePop = Object.FindObjectsOfType<ShopManager>().Length > 0 ? Object.FindObjectsOfType<ShopManager>()[0].popup : null;
+        panel.storePop = shopPopup;
         panel.loadingObject = Loading(panel.transform);
         Add<SocialLoadingText>("SocialLoadingText", panel.loadingObject.transform).text = Txt("Text", panel.loadingObject.transform);
 
