@@ -35,11 +35,7 @@ public static class Program
         {
             case "wait":
                 // Frames on simulated time; each lets the game server's answers in, as real time would.
-                for (float t = 0, s = float.Parse(words[1], CultureInfo.InvariantCulture); t < s - Engine.step / 2; t += Engine.step)
-                {
-                    Engine.Frame();
-                    HttpManager.instance?.Settle();
-                }
+                Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture), () => HttpManager.instance?.Settle());
                 return "t = " + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + " s";
             case "pause":
                 foreach (var b in Engine.Live().ToArray()) Engine.Call(b, "OnApplicationPause", true);
@@ -74,10 +70,7 @@ public static class Program
         Component component = Find(words[0].Substring(0, dot));
         if (component == null) return "no " + words[0].Substring(0, dot) + " in the scene";
         string name = words[0].Substring(dot + 1);
-        MethodInfo method = null;
-        for (Type t = component.GetType(); t != null && method == null; t = t.BaseType)
-            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == words.Length - 1);
+        MethodInfo method = Engine.FindMethod(component.GetType(), name, m => m.GetParameters().Length == words.Length - 1);
         if (method == null) return "no " + name + " on " + component.GetType().Name;
         object[] args = method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         try
@@ -101,14 +94,11 @@ public static class Program
             index = int.Parse(type.Substring(bracket + 1, type.Length - bracket - 2));
             type = type.Substring(0, bracket);
         }
-        var all = Engine.Roots.SelectMany(Tree).SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == type).ToArray();
+        var all = Engine.Roots.SelectMany(Engine.Subtree).SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == type).ToArray();
         var active = all.Where(c => c.gameObject.activeInHierarchy).ToArray();
         var pick = active.Length > index ? active : all;
         return pick.Length > index ? pick[index] : null;
     }
-
-    static GameObject[] Tree(GameObject g) =>
-        new[] { g }.Concat(g.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject))).ToArray();
 
     /// <summary>The active objects of the scene with their texts, sprites, buttons and open popups.</summary>
     public static string Show()

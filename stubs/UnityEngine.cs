@@ -173,16 +173,21 @@ namespace UnityEngine
         {
             Type type = target.GetType();
             if (!methods.TryGetValue((type, name), out MethodInfo m))
-            {
-                for (Type t = type; t != null && m == null; t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-                methods[(type, name)] = m;
-            }
+                methods[(type, name)] = m = FindMethod(type, name, x => x.GetParameters().Length <= 1);
             if (m == null) return false;
             try { m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Console.WriteLine("Exception in " + type.Name + "." + name + ": " + e.InnerException); }
             return true;
+        }
+
+        /// <summary>The named method that fits, private ones and those of base classes too.</summary>
+        public static MethodInfo FindMethod(Type type, string name, Func<MethodInfo, bool> fits)
+        {
+            MethodInfo m = null;
+            for (Type t = type; t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && fits(x));
+            return m;
         }
 
         /// <summary>Runs Awake/OnEnable/OnDisable for behaviours whose active state changed.</summary>
@@ -200,7 +205,8 @@ namespace UnityEngine
                 }
         }
 
-        static List<GameObject> Subtree(GameObject g)
+        /// <summary>The object and everything below it, parents first.</summary>
+        public static List<GameObject> Subtree(GameObject g)
         {
             var list = new List<GameObject> { g };
             foreach (Transform c in g.transform) list.AddRange(Subtree(c.gameObject));
@@ -312,9 +318,14 @@ namespace UnityEngine
             if (pendingScene != null) LoadPending();
         }
 
-        public static void Run(float seconds)
+        /// <summary>Frames for that much simulated time; afterEachFrame, if given, runs after each.</summary>
+        public static void Run(float seconds, Action afterEachFrame = null)
         {
-            for (float t = 0; t < seconds - step / 2; t += step) Frame();
+            for (float t = 0; t < seconds - step / 2; t += step)
+            {
+                Frame();
+                afterEachFrame?.Invoke();
+            }
         }
 
         /// <summary>Destroys every object and restarts time, prefs from the given file.</summary>
