@@ -155,7 +155,6 @@ public static class Scenes
         panel.multiRanking = Txt("MultiRanking", panel.transform);
         panel.storePop = shopPopup;
         panel.loadingObject = Loading(panel.transform);
-        Add<SocialLoadingText>("SocialLoadingText", panel.loadingObject.transform).text = Txt("Text", panel.loadingObject.transform);
 
         var menuPanel = Add<MenuPanel>("MenuPanel", menu);
         menuPanel.animator = menuPanel.gameObject.AddComponent<Animator>();
@@ -191,6 +190,8 @@ public static class Scenes
         panel.playButtons = Go("PlayButtons", p);
         panel.buyButton = Go("BuyButton", p);
         panel.loadingObject = Loading(p);
+        // The Play Games sign-in spinner, with its text.
+        Add<SocialLoadingText>("SocialLoadingText", panel.loadingObject.transform).text = Txt("Text", panel.loadingObject.transform);
         panel.playerDresser = Showcase("Showcase", p);
         panel.playerShowcaseAnim = panel.playerDresser.skeletonAnimation;
 

@@ -5,9 +5,6 @@ public class GotRewardPopup : PopUp
 {
     public static GotRewardPopup instance;
 
-    public int rewardId;
-    public int amount;
-
     void Awake()
     {
         // Keeps the parent object alive across scenes. A second copy destroys its own parent.
@@ -27,8 +24,6 @@ public class GotRewardPopup : PopUp
     /// </summary>
     public void SetReward(bool isSoul, int rewardId, int amount)
     {
-        this.rewardId = rewardId;
-        this.amount = amount;
         title.text = Translator.TranslateText("gotReward");
         description.text = "+" + ToolManager.instance.SetNumberFormat(amount) + " " + Translator.TranslateText(isSoul ? "souls" : "reward" + rewardId);
     }

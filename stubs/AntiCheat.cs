@@ -17,7 +17,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         string value;
         public static implicit operator ObscuredString(string v) => new ObscuredString { value = v };
         public static implicit operator string(ObscuredString o) => o.value;
-        public override string ToString() => value;
     }
 
     /// <summary>Writes through to PlayerPrefs.</summary>

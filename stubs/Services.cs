@@ -48,7 +48,7 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    /// <summary>Sign-in succeeds with the id and name of the settings PLAY_GAMES_ID and PLAY_GAMES_NAME; no id, no sign-in.</summary>
+    /// <summary>Sign-in answers a second later and succeeds with the id and name of the settings PLAY_GAMES_ID and PLAY_GAMES_NAME; no id, no sign-in.</summary>
     public class PlayGamesPlatform : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser => this;
@@ -61,15 +61,19 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback)
         {
-            string settingId = Environment.GetEnvironmentVariable("PLAY_GAMES_ID");
-            authenticated = !string.IsNullOrEmpty(settingId);
-            if (authenticated)
+            // The answer comes on the main loop about a second later, as a real sign-in's does.
+            Engine.After(1, () =>
             {
-                id = settingId;
-                userName = Environment.GetEnvironmentVariable("PLAY_GAMES_NAME") ?? settingId;
-            }
-            Console.WriteLine("[play games] sign-in " + (authenticated ? "as " + id : "failed"));
-            callback(authenticated);
+                string settingId = Environment.GetEnvironmentVariable("PLAY_GAMES_ID");
+                authenticated = !string.IsNullOrEmpty(settingId);
+                if (authenticated)
+                {
+                    id = settingId;
+                    userName = Environment.GetEnvironmentVariable("PLAY_GAMES_NAME") ?? settingId;
+                }
+                Console.WriteLine("[play games] sign-in " + (authenticated ? "as " + id : "failed"));
+                callback(authenticated);
+            });
         }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void Destroy(Object o)
         {
             if (o is GameObject g) Engine.DestroyObject(g);
-            else if (o is Component c && !Dead(c)) { c.gameObject.components.Remove(c); Engine.Kill(c); }
         }
 
         public static void DontDestroyOnLoad(Object o)
@@ -58,7 +57,6 @@ namespace UnityEngine
         internal bool active = true, persistent;
         public Transform transform;
 
-        public GameObject() : this("GameObject") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -119,7 +117,6 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
     }
 
     public class Transform : Component, IEnumerable
@@ -137,7 +134,6 @@ namespace UnityEngine
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent)
@@ -154,6 +150,7 @@ namespace UnityEngine
     {
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<(MonoBehaviour target, string method, double time)> invokes = new List<(MonoBehaviour, string, double)>();
+        static readonly List<(Action action, float time)> later = new List<(Action, float)>();
         static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int building;
@@ -163,6 +160,9 @@ namespace UnityEngine
 
         public static void RegisterScene(int index, Action builder) => builders[index] = builder;
         internal static void RequestScene(int index) => pendingScene = index;
+
+        /// <summary>Runs the action on the main loop once that much game time has passed, as an outside service answers.</summary>
+        public static void After(float seconds, Action action) => later.Add((action, Time.unscaledTime + seconds));
 
         public static IEnumerable<GameObject> Roots => objects.Where(o => o.transform.parent == null).ToArray();
         public static IEnumerable<Behaviour> Live() =>
@@ -271,12 +271,6 @@ namespace UnityEngine
                             if (na.GetValue(i) is Object e && map.TryGetValue(e, out Object ne)) na.SetValue(ne, i);
                         f.SetValue(c, na);
                     }
-                    else if (v is IList l && v.GetType().IsGenericType)
-                    {
-                        var nl = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (var e in l) nl.Add(e is Object eo && map.TryGetValue(eo, out Object ne) ? ne : e);
-                        f.SetValue(c, nl);
-                    }
                 }
         }
 
@@ -310,6 +304,8 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (var i in invokes.Where(i => i.time <= Time.time).OrderBy(i => i.time).ToArray())
                 if (invokes.Remove(i) && !i.target.destroyed) Call(i.target, i.method);
+            foreach (var l in later.Where(l => l.time <= Time.unscaledTime).ToArray())
+                if (later.Remove(l)) l.action();
             foreach (var b in Live().ToArray())
                 if (!b.started && b.live) { b.started = true; Call(b, "Start"); }
             foreach (var b in Live().ToArray())
@@ -333,6 +329,7 @@ namespace UnityEngine
         {
             foreach (var g in Roots) DestroyObject(g);
             invokes.Clear();
+            later.Clear();
             pendingScene = null;
             loadedScene = -1;
             Time.time = Time.unscaledTime = 0;
@@ -491,7 +488,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.x * f, a.y * f, a.z * f);
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
     }
 
     public struct Quaternion
@@ -506,14 +502,12 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color black => new Color(0, 0, 0);
-        public static Color white => new Color(1, 1, 1);
     }
 
     /// <summary>Stands in for the game's native Android side: prints what it was asked.</summary>
     public class AndroidJavaClass
     {
-        readonly string className;
-        public AndroidJavaClass(string className) { this.className = className; }
+        public AndroidJavaClass(string className) { }
         public void CallStatic(string methodName, params object[] args) =>
             Console.WriteLine("[native " + methodName + "] " + string.Join(" | ", args));
     }
@@ -574,7 +568,8 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public Color color;
-        public float fillAmount = 1;
+        float fill = 1;
+        public float fillAmount { get => fill; set => fill = Math.Clamp(value, 0, 1); }
         public void SetNativeSize() { }
     }
 
