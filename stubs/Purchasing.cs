@@ -10,7 +10,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType { Consumable }
     public enum InitializationFailureReason { PurchasingUnavailable }
     public enum PurchaseFailureReason { PaymentDeclined }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public interface IStoreListener
     {
@@ -84,6 +84,7 @@ namespace UnityEngine.Purchasing
     {
         static IStoreListener listener;
         static Store store;
+        static readonly HashSet<string> paidForTest = new HashSet<string>();
 
         /// <summary>Offers the added products that the catalog prices (lines of: id price currency).</summary>
         public static void Initialize(IStoreListener storeListener, ConfigurationBuilder builder)
@@ -100,15 +101,19 @@ namespace UnityEngine.Purchasing
             listener.OnInitialized(store, store);
         }
 
-        /// <summary>For a test's own call only: the store pays for the product.</summary>
-        public static PurchaseProcessingResult PayForTest(string productId) =>
-            listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = store.products.WithID(productId) });
+        /// <summary>For a test's own call only: the store pays for the next purchase of the product.</summary>
+        public static void PayForTest(string productId) => paidForTest.Add(productId);
 
         class Store : IStoreController, IExtensionProvider, IAppleExtensions
         {
             public ProductCollection products { get; set; }
             public void InitiatePurchase(Product product)
             {
+                if (paidForTest.Remove(product.definition.id))
+                {
+                    listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                    return;
+                }
                 Console.WriteLine("[store] purchase of " + product.definition.id + " not paid");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }

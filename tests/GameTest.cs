@@ -22,8 +22,24 @@ public abstract class GameTest
         Engine.Run(1);
     }
 
-    /// <summary>One line of host input: a tap, wait, press, post, type or show.</summary>
-    protected static string Do(string line) => Program.Command(line);
+    /// <summary>One line of host input: a tap, wait, press, post, type or show; a tap must land.</summary>
+    protected static string Do(string line)
+    {
+        string answer = Program.Command(line);
+        Assert.False(answer.StartsWith("no ") || answer.StartsWith("exception: ") || answer == "blocked by the loading screen", line + ": " + answer);
+        return answer;
+    }
+
+    /// <summary>What the game prints while the action runs; the console is put back after.</summary>
+    protected static string Log(System.Action action)
+    {
+        var console = System.Console.Out;
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        try { action(); }
+        finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
 
     protected static T Find<T>(int index = 0) where T : Component => (T)Program.Find(typeof(T).Name + "[" + index + "]");
 

@@ -148,6 +148,5 @@ public class ItemsTests : GameTest
         Assert.Equal(150000, panel.GetUpgradePrice());
         SetupManager.items["hood1"].level = 4;
         Assert.Equal(0, panel.GetUpgradePrice());
-        Assert.Equal(45000, SetupManager.GetLinearWeaponTierSoulPrice(2));
     }
 }

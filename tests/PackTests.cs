@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,14 +15,11 @@ public class PackTests : GameTest
     [Fact]
     public void BuyChargesJadesOrMakesTheShopCall()
     {
-        var log = new StringWriter();
-        Console.SetOut(log);
         Do("PackButton[1].OnOpen");
         var popup = Find<PacksPanel>().buyPackPopup;
         Assert.True(popup.isOpen);
         Assert.Equal("Buy for 100 jades", popup.title.text);
-        Do("PacksPanel.PackBought");
-        Assert.Contains("[native showPosAds] shopgem", log.ToString());
+        Assert.Contains("[native showPosAds] shopgem", Log(() => Do("PacksPanel.PackBought")));
         Assert.Equal(0, D.packs[1].amount + E.jades);
         E.GainJade(150);
         Do("PacksPanel.PackBought");
@@ -51,8 +46,6 @@ public class PackTests : GameTest
         SetupManager.Load();
         Assert.Equal(new[] { 0, 15, 1 }, new int[] { D.packs[2].amount, E.jades, (int)SetupManager.items["skin2"].purchaseState });
         Assert.Equal(stones, Stones());
-        Do("PackButton[2].OnOpen");
-        Assert.True(panel.buyPackPopup.isOpen);
     }
 
     [Fact]

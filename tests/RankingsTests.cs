@@ -43,9 +43,13 @@ public class RankingsTests : GameTest, IDisposable
         Assert.True(done());
     }
 
+    // The sign-in spinner shows its text until Play Games answers, then the rankings load.
     static void Rankings()
     {
         Do("ItemsPanel.RankingsClicked true");
+        Engine.Run(0.5f);
+        Assert.True(Find<SocialLoadingText>().gameObject.activeInHierarchy);
+        Assert.Equal("Signing in to Google Play Games", Find<SocialLoadingText>().text.text);
         Until(() => Engine.loadedScene == 6 && !SceneLoader.instance.fading && P.leaderboardItems != null && !P.loadingObject.activeSelf);
     }
 

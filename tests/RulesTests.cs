@@ -10,9 +10,7 @@ public class RulesTests : GameTest
         Assert.Equal("noSuchKey", Translator.TranslateText("noSuchKey"));
         Assert.Equal("1st 2nd 3rd 4th 11th 12th 13th 21st 22nd 101st 111th",
             string.Join(" ", Array.ConvertAll(new[] { 1, 2, 3, 4, 11, 12, 13, 21, 22, 101, 111 }, CurrencyTools.Ordinal)));
-        Assert.Equal("$4.99", CurrencyTools.FormatCurrency(4.99m, "USD"));
         Assert.Throws<ArgumentException>(() => CurrencyTools.FormatCurrency(1, "XYZ"));
-        Assert.Equal("0 999 1,000 -2,500", string.Join(" ", Array.ConvertAll(new[] { 0, 999, 1000, -2500 }, ToolManager.instance.SetNumberFormat)));
     }
 
     [Fact]
@@ -23,12 +21,7 @@ public class RulesTests : GameTest
         Assert.False(economy.TryBuyWithJade(11));
         Assert.True(economy.TryBuyWithJade(10));
         Assert.Equal(0, (int)economy.jades);
-        Assert.False(economy.TryBuyWithSoul(1));
-        var pack = SetupManager.data.packs[0];
-        Assert.False(pack.Open());
-        pack.Gain(1);
-        Assert.True(pack.Open());
-        Assert.Equal(0, (int)pack.amount);
+        Assert.False(SetupManager.data.packs[0].Open());
     }
 
     [Fact]

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -24,10 +22,7 @@ public class SettingsTests : GameTest
         Do("SettingsMenu.toggleMusic");
         Assert.Equal("Music on", menu.music.text);
         Assert.Equal(0.2f, AudioManager.instance.soundtrackSource.volume);
-        var log = new StringWriter();
-        Console.SetOut(log);
-        Do("SettingsMenu.RestorePurchases");
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", log.ToString());
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform", Log(() => Do("SettingsMenu.RestorePurchases")));
         Do("SettingsMenu.Close");
         Assert.Equal(1, Time.timeScale);
         Assert.False(menu.isOpen);

@@ -20,7 +20,8 @@ public class ShopTests : GameTest
     [Fact]
     public void StoreAnswersEveryBuyUnpaid()
     {
-        for (int i = 0; i < 3; i++) Do("ShopBuyButton[" + i + "].BuyButtonPressed");
+        string log = Log(() => { for (int i = 0; i < 3; i++) Do("ShopBuyButton[" + i + "].BuyButtonPressed"); });
+        Assert.All(Buttons(), b => Assert.Contains("OnPurchaseFailed: FAIL. Product: '" + b.id + "', PurchaseFailureReason: PaymentDeclined", log));
         Assert.Equal(0, (int)EconomyManager.GetInstance().jades);
         Assert.False(PlayerPrefs.HasKey("jades"));
         Assert.True(ShopManager.instance.popup.isOpen);
@@ -31,6 +32,7 @@ public class ShopTests : GameTest
     public void PaidPurchaseAddsJadesAndClosesThePopup()
     {
         UnityPurchasing.PayForTest(Buttons()[1].id);
+        Do("ShopBuyButton[1].BuyButtonPressed");
         Assert.Equal(550, PlayerPrefs.GetInt("jades"));
         Assert.Equal(550, (int)EconomyManager.GetInstance().jades);
         Assert.False(ShopManager.instance.popup.isOpen);

@@ -1,5 +1,3 @@
-using Console = System.Console;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -69,12 +67,8 @@ public class StartTests : GameTest
         Engine.Run(0.1f);
         Assert.Equal("Open", Find<MenuPanel>().animator.state);
 
-        var output = new StringWriter();
-        Console.SetOut(output);
-        Do("MainMenuPanel.StoreClickled");
-        Do("MainMenuPanel.RankingsClicked true");
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Contains("[native showPosAds] shopgem", output.ToString());
-        Assert.Contains("[native showPosAds] rankclick", output.ToString());
+        string output = Log(() => { Do("MainMenuPanel.StoreClickled"); Do("MainMenuPanel.RankingsClicked true"); });
+        Assert.Contains("[native showPosAds] shopgem", output);
+        Assert.Contains("[native showPosAds] rankclick", output);
     }
 }

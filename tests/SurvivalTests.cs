@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -117,14 +115,7 @@ public class SurvivalTests : GameTest
     [Fact]
     public void AForcedAdFollowsTheThirdGameOverOfTheFirstLaunchThenEveryFifth()
     {
-        var output = new StringWriter();
-        Console.SetOut(output);
         for (int game = 1; game <= 8; game++)
-        {
-            AdManager.instance.Gameover();
-            Assert.Equal(game == 3 || game == 8, output.ToString().Contains("video shown: normal"));
-            output.GetStringBuilder().Clear();
-        }
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+            Assert.Equal(game == 3 || game == 8, Log(AdManager.instance.Gameover).Contains("video shown: normal"));
     }
 }
