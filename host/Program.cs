@@ -38,8 +38,9 @@ public static class Program
                 Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture), () => HttpManager.instance?.Settle());
                 return "t = " + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + " s";
             case "pause":
-                foreach (var b in Engine.Live().ToArray()) Engine.Call(b, "OnApplicationPause", true);
-                return "paused";
+            case "resume":
+                foreach (var b in Engine.Live().ToArray()) Engine.Call(b, "OnApplicationPause", words[0] == "pause");
+                return words[0] + "d";
             case "show":
                 return Show();
             case "press":

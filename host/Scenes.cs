@@ -121,6 +121,7 @@ public static class Scenes
         audio.effect2Source = Add<AudioSource>("Effect2Source", audio.transform);
         audio.buttonClip = Clip("Button");
         audio.scrollClip = Clip("Scroll");
+        audio.slowContinuedClip = Clip("SlowContinued");
         audio.soundtrackList = new AudioClip[6];
         for (int i = 0; i < 6; i++) audio.soundtrackList[i] = Clip("Soundtrack" + i, 120);
 

@@ -348,10 +348,10 @@ public class AudioManager : MonoBehaviour {
     public void endSlow()
     {
         isSlowOn = false;
+        effect2Source.loop = false;
+        effect2Source.Stop();
         if (soundOn)
         {
-            effect2Source.loop = false;
-            effect2Source.Stop();
             effect1Source.clip = slowEnd;
             effect1Source.Play();
 

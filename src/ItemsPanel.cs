@@ -242,7 +242,7 @@ public class ItemsPanel : MonoBehaviour{
 			if(currentTier > 0 ){
 				// Falls back to tier 0 when this tier is still locked and the item below it hasn't
 				// reached level 4.
-				if(categories[currentCategoryId].categoryTierLocks[currentItem.subCategory,currentItem.tier -1] &&   (int)categories[currentCategoryId].tier[currentTier-1][currentItemId].level < 4){
+				if(categories[currentCategoryId].categoryTierLocks[currentItem.subCategory,currentTier] &&   (int)categories[currentCategoryId].tier[currentTier-1][currentItemId].level < 4){
 					ChangeTier(0);
 				}
 			}

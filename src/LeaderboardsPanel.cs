@@ -178,6 +178,7 @@ public class LeaderboardsPanel : MonoBehaviour
     void OnLoadComplete(string data)
     {
         var leaderboard = JsonConvert.DeserializeObject<LeaderboardData[]> (data);
+        playerItem = null;
         int i = 0;
         int ranking = 1;
         foreach (LeaderboardItem item in leaderboardItems)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ExitGames.Client.Photon;
 using Lidgren.Network;
 using Photon;
@@ -220,14 +221,17 @@ public class MatchmakingManager : PunBehaviour
 			}
 			else
 			{
-				// Drops a stale match server connection and retries; this assumes ConnectionsCount
-				// reaches zero at once, or the call keeps recursing.
+				// Drops a stale match server connection and connects anew: Connect rebuilds the
+				// peer, so the retry doesn't wait for the asynchronous disconnect to finish.
 				this.server.Disconnect("bye");
-				this.SearchForGames();
+				this.ChangeStatus(MatchmakingManager.status.ConnectingMatchmakingServer);
+				this.priority = 0;
+				this.Connect();
 			}
 		}
 		else if (PhotonNetwork.connected)
 		{
+			this.ChangeStatus(MatchmakingManager.status.ConnectingPhotonLobby);
 			PhotonNetwork.JoinLobby(TypedLobby.Default);
 		}
 		else
@@ -260,12 +264,12 @@ public class MatchmakingManager : PunBehaviour
 		PhotonNetwork.player.name = data["name"].ToString();
 		// Conservative rating: mu 25, sigma 5 gives 1000 + (25 - 15) * 40 = 1400; values below 3
 		// sigma fall below 1000.
-		SetupManager.rating = (int)(1000f + (float.Parse((string)data["mu"]) - float.Parse((string)data["sigma"]) * 3f) * 40f);
+		SetupManager.rating = (int)(1000f + (float.Parse((string)data["mu"], CultureInfo.InvariantCulture) - float.Parse((string)data["sigma"], CultureInfo.InvariantCulture) * 3f) * 40f);
 		SetupManager.SaveRating();
-		this.players[0] = new DuelPlayer(PhotonNetwork.player.name, (int)SetupManager.rating, float.Parse((string)data["mu"]), float.Parse((string)data["sigma"]), null);
+		this.players[0] = new DuelPlayer(PhotonNetwork.player.name, (int)SetupManager.rating, float.Parse((string)data["mu"], CultureInfo.InvariantCulture), float.Parse((string)data["sigma"], CultureInfo.InvariantCulture), null);
 		Hashtable hashtable = new Hashtable();
-		hashtable.Add("mu", float.Parse((string)data["mu"]));
-		hashtable.Add("sigma", float.Parse((string)data["sigma"]));
+		hashtable.Add("mu", float.Parse((string)data["mu"], CultureInfo.InvariantCulture));
+		hashtable.Add("sigma", float.Parse((string)data["sigma"], CultureInfo.InvariantCulture));
 		hashtable.Add("rating", (int)SetupManager.rating);
 		hashtable.Add("mastery", (int)SetupManager.mastery);
 		hashtable.Add("multiplier", 0f);

@@ -21,6 +21,7 @@ public class MenuPanel : MonoBehaviour
         AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
         player.CallStatic("logi", new object[] { "MenuPanel Close dfg345645" });
 
+        CancelInvoke("DelayedOpen");
         isOpen = false;
         animator.Play("Close");
 	}

@@ -11,6 +11,7 @@ public class RewardsListPopup : PopUp
 
     public void SetPercentage(int totalNumber, int ranking, bool playedDuelThisWeek, bool isNormal)
     {
+        index = -1;
         if (!isNormal)
         {
             if (!playedDuelThisWeek)

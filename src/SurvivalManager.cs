@@ -363,11 +363,11 @@ public class SurvivalManager : MonoBehaviour
 		soulStonePop.Close();
 	}
 	
-	protected void OnApplicationPause() 
+	protected void OnApplicationPause(bool pauseStatus) 
 	{
 		new AndroidJavaClass("com.yyxx.infa.u2jgame").CallStatic("logi","SurvivalManager OnApplicationPause dsf67867876");
-		// Pausing mid-game opens settings. After death this is skipped.
-		if(CharacterController.player.state != CharacterController.States.Dead)
+		// Pausing mid-game opens settings; resuming doesn't. After death this is skipped.
+		if(pauseStatus && CharacterController.player.state != CharacterController.States.Dead)
 		{
 			settingsPop.Open();
 		}

@@ -22,12 +22,14 @@ public class WeaponEffectAssigner : MonoBehaviour {
 	
 	/// <summary>
 	/// effectId indexes materials, so the array needs an entry for every id used. Ids 1, 2 and 3
-	/// also enable an effect on the renderer. Only shinyEffect is switched off first.
+	/// also enable an effect on the renderer. All three are switched off first.
 	/// </summary>
 	public void AssignEffect(int effectId)
 	{
 		renderer.sharedMaterial = materials[effectId];
 		shinyEffect.enabled = false;
+		shinyEffect2.enabled = false;
+		lightningEffect.enabled = false;
 		
 		switch(effectId)
 		{

@@ -117,6 +117,7 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
     }
 
     public class Transform : Component, IEnumerable

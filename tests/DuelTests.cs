@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -76,6 +77,13 @@ public class DuelTests : GameTest
         Assert.True(Until(() => Engine.loadedScene == 4 && DuelManager.GetInstance() != null));
         Assert.Equal(!peerIsTeam1, PhotonNetwork.player.customProperties["isTeam1"]);
         peer.Shutdown("bye");
+
+        // Back in the menu, still in the room's Photon connection, a new search goes through the lobby.
+        Load(0);
+        Do("MultiplayerInfoPopup.Open");
+        Assert.True(Until(() => Info.StartsWith(Translator.TranslateText("lookingForOpponent"))));
+        Do("MultiplayerInfoPopup.Close");
+        Engine.Frame();
     }
 
     [Fact]
@@ -98,6 +106,16 @@ public class DuelTests : GameTest
         Assert.Equal(1960, (int)SetupManager.rating);
         Assert.Equal(1960, ObscuredPrefs.GetInt("rating"));
         Assert.Equal(1960, PhotonNetwork.player.customProperties["rating"]);
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            MatchmakingManager.instance.SendMessage("OnCustomAuthenticationResponse",
+                new Dictionary<string, object> { { "name", "Bob" }, { "mu", "30.5" }, { "sigma", "2.5" } });
+            Assert.Equal(1920, (int)SetupManager.rating);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Theory]

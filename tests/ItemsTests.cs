@@ -106,6 +106,13 @@ public class ItemsTests : GameTest
         Do("ItemsPanel.UpgradeItem false");
         Assert.Equal(2, (int)Weapon("claws2").level);
         Assert.Equal(0, (int)SetupManager.data.packItems[5].amount);
+
+        // Stepping in tier 0 onto the subCategory of the equipped tier-2 item moves to its tier.
+        Do("ItemsPanel.EquipItem");
+        Do("ItemsPanel.ChangeTier 0");
+        Do("ItemsPanel.ChangeItem 1");
+        Do("ItemsPanel.ChangeItem -1");
+        Assert.Contains("Iron Claws", Name);
     }
 
     [Fact]

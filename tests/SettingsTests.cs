@@ -15,8 +15,11 @@ public class SettingsTests : GameTest
         Assert.True(menu.isOpen);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("Sound on, Music on, Range markers on, Realistic blood on", Shown(menu));
+        Do("AudioManager.startSlow");
         foreach (var t in new[] { "Sound", "Music", "RangeMarkers", "Blood" }) Do("SettingsMenu.toggle" + t);
         Assert.Equal("Sound off, Music off, Range markers off, Realistic blood off", Shown(menu));
+        Do("AudioManager.endSlow");
+        Assert.False(AudioManager.instance.effect2Source.isPlaying);
         Assert.Equal(0, AudioManager.instance.soundtrackSource.volume);
         Assert.All(new[] { "soundOn", "musicOn", "rangeMarkers", "blood" }, k => Assert.Equal(0, PlayerPrefs.GetInt(k, 1)));
         Do("SettingsMenu.toggleMusic");

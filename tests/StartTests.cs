@@ -66,6 +66,12 @@ public class StartTests : GameTest
         Assert.False(Find<MenuPanel>().isOpen);
         Engine.Run(0.1f);
         Assert.Equal("Open", Find<MenuPanel>().animator.state);
+        Do("MenuPanel.Close");
+        Do("StartingSequence.Go");
+        Do("MenuPanel.Close");
+        Engine.Run(1);
+        Assert.False(Find<MenuPanel>().isOpen);
+        Assert.Equal("Close", Find<MenuPanel>().animator.state);
 
         string output = Log(() => { Do("MainMenuPanel.StoreClickled"); Do("MainMenuPanel.RankingsClicked true"); });
         Assert.Contains("[native showPosAds] shopgem", output);

@@ -39,6 +39,10 @@ public class SurvivalTests : GameTest
         Assert.Equal("6", Manager.soulsGainedText.text);
         Do("pause");
         Assert.True(Manager.settingsPop.isOpen);
+        Do("SettingsMenu.Close");
+        Do("resume");
+        Assert.False(Manager.settingsPop.isOpen);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
