@@ -38,10 +38,10 @@ public class AchievementManager : MonoBehaviour {
 		}
 	}
 	
-	public void ShowAchievement(string titleString, string descriptionScript)
+	public void ShowAchievement(string titleString, string descriptionString)
 	{
 		popup.title.text = titleString;
-		popup.description.text = descriptionScript;
+		popup.description.text = descriptionString;
 		
 		popup.Open();
 		// Update closes the pop-up once Time.time passes this value.

@@ -139,17 +139,17 @@ public class ItemsPanel : MonoBehaviour{
 
 	void UpdateCategoryButtons(){
 		for(int i=0; i < categories.Count; i++){
-			CategoryButton temp = Instantiate(categoryButtonPrefab);
-			temp.transform.SetParent(categoryButtonPrefab.transform.parent);
-			temp.id =i;
-			temp.transform.localScale = Vector3.one;
-			temp.transform.localPosition = Vector3.zero;
-			temp.normalIcon = Resources.Load<Sprite>("Graphics/Menu/InventoryCategories/"+categories[i].id);
-			temp.activatedIcon= Resources.Load<Sprite>("Graphics/Menu/InventoryCategories/"+categories[i].id+"S");
-			temp.icon.sprite = temp.normalIcon;
-			temp.icon.SetNativeSize();
-			categoryObjects.Add(temp);
-			temp.gameObject.SetActive(true);
+			CategoryButton categoryButton = Instantiate(categoryButtonPrefab);
+			categoryButton.transform.SetParent(categoryButtonPrefab.transform.parent);
+			categoryButton.id =i;
+			categoryButton.transform.localScale = Vector3.one;
+			categoryButton.transform.localPosition = Vector3.zero;
+			categoryButton.normalIcon = Resources.Load<Sprite>("Graphics/Menu/InventoryCategories/"+categories[i].id);
+			categoryButton.activatedIcon= Resources.Load<Sprite>("Graphics/Menu/InventoryCategories/"+categories[i].id+"S");
+			categoryButton.icon.sprite = categoryButton.normalIcon;
+			categoryButton.icon.SetNativeSize();
+			categoryObjects.Add(categoryButton);
+			categoryButton.gameObject.SetActive(true);
 		}
 	}
 
@@ -498,14 +498,14 @@ public class ItemsPanel : MonoBehaviour{
 			}
 			upgradePopup.amounts[0].text = ToolManager.instance.SetNumberFormat(price);
 		}
-		if(SetupManager.data.packItems[3+item.subCategory+2].amount < GetUpgradePrice(item)){
+		if(SetupManager.data.packItems[3+item.subCategory+2].amount < GetUpgradeStonePrice(item)){
 			upgradePopup.buttons[1].interactable = false;
 		}
 		else{
 			upgradePopup.buttons[1].interactable = true;
 		}
 
-		upgradePopup.amounts[1].text = GetUpgradePrice(item).ToString();
+		upgradePopup.amounts[1].text = GetUpgradeStonePrice(item).ToString();
 		upgradePopup.Open();
 	}
 
@@ -513,7 +513,7 @@ public class ItemsPanel : MonoBehaviour{
 	/// Stone cost is the sum of 5*i for i below tier, plus tier*level. For tier 3, level 2: 0+5+10
 	/// = 15, plus 6, gives 21. Tier 0 always costs 0.
 	/// </summary>
-	public int GetUpgradePrice(SetupManager.Item item){
+	public int GetUpgradeStonePrice(SetupManager.Item item){
 
 		int cost = 0;
 		for(int i = 0; i < item.tier; i++){
@@ -612,9 +612,9 @@ public class ItemsPanel : MonoBehaviour{
 			}
 		}else{
 			// The stone count is checked before Use, so it is never drawn below the cost.
-			if(SetupManager.data.packItems[3+item.subCategory+2].amount >= GetUpgradePrice(item)){
+			if(SetupManager.data.packItems[3+item.subCategory+2].amount >= GetUpgradeStonePrice(item)){
 				canBuy = true;
-				SetupManager.data.packItems[3+item.subCategory+2].Use(GetUpgradePrice(item));
+				SetupManager.data.packItems[3+item.subCategory+2].Use(GetUpgradeStonePrice(item));
 			}
 		}
 

@@ -42,8 +42,8 @@ public class LeaderboardsPanel : MonoBehaviour
 
 	private void Start()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "LeaderboardsPanel Start   fsg5768787" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "LeaderboardsPanel Start   fsg5768787" });
 
         Initialize();
 	}
@@ -53,11 +53,11 @@ public class LeaderboardsPanel : MonoBehaviour
 		// Fixed at 99 slots: a grid with more than 99 children overflows this array, and with
 		// fewer the unfilled slots stay null and OnLoadComplete's loop would fail on them.
 		leaderboardItems = new LeaderboardItem[99];
-		int num = 0;
-		foreach (Transform transform in gridObject.transform)
+		int index = 0;
+		foreach (Transform child in gridObject.transform)
 		{
-            leaderboardItems[num] = transform.GetComponent<LeaderboardItem>();
-			num++;
+            leaderboardItems[index] = child.GetComponent<LeaderboardItem>();
+			index++;
 		}
         loadingObject.SetActive(true);
         HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, new HttpManager.Callback(OnLoadComplete));
@@ -94,22 +94,22 @@ public class LeaderboardsPanel : MonoBehaviour
 
 	private void SetTexts()
 	{
-        string st0;
-        string st = null;
+        string modeText;
+        string periodText = null;
 		// The type button names the mode a tap would switch to, so it shows the opposite of the
 		// current mode; the title shows the current one.
 		if (isNormal)
 		{
 			this.typeButtonText.text = Translator.TranslateText("duel");
-            st0 = Translator.TranslateText("normal");
+            modeText = Translator.TranslateText("normal");
             if (isOverall)
 			{
-                st = Translator.TranslateText("overall");
+                periodText = Translator.TranslateText("overall");
                 this.typeButtonText2.text = Translator.TranslateText("daily");
 			}
 			else
 			{
-                st = Translator.TranslateText("daily");
+                periodText = Translator.TranslateText("daily");
                 this.typeButtonText2.text = Translator.TranslateText("overall");
 			}
 		}
@@ -117,19 +117,19 @@ public class LeaderboardsPanel : MonoBehaviour
 		{
             this.typeButtonText.text = Translator.TranslateText("normal");
 
-            st0 = Translator.TranslateText("duel");
+            modeText = Translator.TranslateText("duel");
 			if (isOverall)
 			{
-                st = Translator.TranslateText("overall");
+                periodText = Translator.TranslateText("overall");
                 this.typeButtonText2.text = Translator.TranslateText("weekly");
 			}
 			else
 			{
-                st = Translator.TranslateText("weekly");
+                periodText = Translator.TranslateText("weekly");
                 this.typeButtonText2.text = Translator.TranslateText("overall");
             }
 		}
-        this.titleText.text = st + " " + st0;
+        this.titleText.text = periodText + " " + modeText;
 	}
 
 	private void Update()

@@ -18,9 +18,9 @@ public class MainMenuPanel : MonoBehaviour
 
 	private void Start()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MainMenuPanel Start fg5447" });
-        player.CallStatic("showPosAds", new object[] { "intervalmainmenu", "MainMenuPanel Start dfasf34534 " });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MainMenuPanel Start fg5447" });
+        javaClass.CallStatic("showPosAds", new object[] { "intervalmainmenu", "MainMenuPanel Start dfasf34534 " });
 
         // Startup data is only requested once a social id exists, because the request is tied to
         // that id.
@@ -36,22 +36,22 @@ public class MainMenuPanel : MonoBehaviour
 
 	public void ItemsClicked()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel ItemsClicked sdfdt343 " });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel ItemsClicked sdfdt343 " });
         SceneLoader.instance.LoadScene(1);
     }
 
     public void PacksClicked()
     {
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel PacksClicked dsf232 " });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel PacksClicked dsf232 " });
         SceneLoader.instance.LoadScene(4);
     }
 
     public void SurvivalClicked()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel SurvivalClicked dgr567456456 " });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", new object[] { "otherviewshow", "MainMenuPanel SurvivalClicked dgr567456456 " });
         SceneLoader.instance.LoadScene(2);
     }
 
@@ -67,8 +67,8 @@ public class MainMenuPanel : MonoBehaviour
     /// </summary>
     public void RankingsClicked(bool showDaily)
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MainMenuPanel RankingsClicked dfhg4544 " });
-        player.CallStatic("showPosAds", new object[] { "rankclick", "MainMenuPanel RankingsClicked rankclick sdfsadf" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MainMenuPanel RankingsClicked dfhg4544 " });
+        javaClass.CallStatic("showPosAds", new object[] { "rankclick", "MainMenuPanel RankingsClicked rankclick sdfsadf" });
 	}
 }

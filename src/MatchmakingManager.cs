@@ -75,15 +75,15 @@ public class MatchmakingManager : PunBehaviour
 			{
 			case NetIncomingMessageType.Data:
 			{
-				int num = (int)this.message.ReadByte();
+				int tag = (int)this.message.ReadByte();
 				// Only messages tagged 75 carry a room assignment; any other tag is ignored.
-				if (num != 75)
+				if (tag != 75)
 				{
 					break;
 				}
 				string roomName = this.message.ReadString();
-				bool isTeam = this.message.ReadBoolean();
-				this.OnRoomMessage(roomName, isTeam);
+				bool isTeam1 = this.message.ReadBoolean();
+				this.OnRoomMessage(roomName, isTeam1);
 				break;
 			}
 			case NetIncomingMessageType.StatusChanged:
@@ -351,8 +351,8 @@ public class MatchmakingManager : PunBehaviour
 	/// </summary>
 	protected  void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged)
 	{
-		bool flag = (bool)PhotonNetwork.player.customProperties["isTeam1"];
-		if (flag)
+		bool isTeam1 = (bool)PhotonNetwork.player.customProperties["isTeam1"];
+		if (isTeam1)
 		{
 			if (propertiesThatChanged.ContainsKey("team1Score"))
 			{

@@ -11,15 +11,15 @@ public class MenuPanel : MonoBehaviour
 
 	private void Start()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MenuPanel Start dfasf3l" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MenuPanel Start dfasf3l" });
 
     }
 
 	public virtual void Close()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MenuPanel Close dfg345645" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MenuPanel Close dfg345645" });
 
         CancelInvoke("DelayedOpen");
         isOpen = false;
@@ -28,8 +28,8 @@ public class MenuPanel : MonoBehaviour
 
 	public virtual void Open()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MenuPanel Open dfdsfaf" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MenuPanel Open dfdsfaf" });
 
         // isOpen stays false until the delayed open runs.
         base.Invoke("DelayedOpen", 0.66f);

@@ -12,8 +12,8 @@ public class MultiplayerInfoPopup : PopUp
 
 	private void Start()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MultiplayerInfoPopup Start dsf46456745" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MultiplayerInfoPopup Start dsf46456745" });
     }
 
 	/// <summary>
@@ -21,9 +21,9 @@ public class MultiplayerInfoPopup : PopUp
 	/// </summary>
 	public override void Open()
 	{
-        AndroidJavaClass player = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        player.CallStatic("logi", new object[] { "MultiplayerInfoPopup Open dfdg3467865" });
-        player.CallStatic("showPosAds", new object[] { "rankclick", "MultiplayerInfoPopup Open rankclick dfst34" });
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("logi", new object[] { "MultiplayerInfoPopup Open dfdg3467865" });
+        javaClass.CallStatic("showPosAds", new object[] { "rankclick", "MultiplayerInfoPopup Open rankclick dfst34" });
         base.Open();
         MatchmakingManager.instance.shouldBeSearching = true;
         MatchmakingManager.instance.SearchForGames();

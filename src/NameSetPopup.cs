@@ -14,15 +14,15 @@ public class NameSetPopup : PopUp
 
 	public override void Close()
 	{
-		var st = Translator.TranslateText("namelessWarrior");
+		string playerName = Translator.TranslateText("namelessWarrior");
         // An empty entry falls back to the translated default name, so the saved name is never
         // blank.
         if (this.nameText.text != string.Empty)
         {
-            st = this.nameText.text;
+            playerName = this.nameText.text;
         }
-		SetupManager.playerName = st;
-        ObscuredPrefs.SetString("name", st);
+		SetupManager.playerName = playerName;
+        ObscuredPrefs.SetString("name", playerName);
 		base.Close();
 		// Saving the name then goes straight into the duel popup.
 		this.duelPopup.Open();

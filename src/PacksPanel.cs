@@ -252,8 +252,8 @@ public class PacksPanel : MonoBehaviour
         else
         {
             #region javascall
-            AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-            unityClass.CallStatic("showPosAds", "shopgem", "PacksPanel PackBought shopgem  jade  dfs3254345");
+            AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+            javaClass.CallStatic("showPosAds", "shopgem", "PacksPanel PackBought shopgem  jade  dfs3254345");
             #endregion
         }
     }
@@ -284,8 +284,8 @@ public class PacksPanel : MonoBehaviour
         #region javascall
         AndroidJavaClass logClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
         logClass.CallStatic("logi", "PacksPanel ShopClicked dfgsda");
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "shopgem", "PacksPanel ShopClicked shopgem  jade  dgdfg3453");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "shopgem", "PacksPanel ShopClicked shopgem  jade  dgdfg3453");
         #endregion
     }
 

@@ -11,8 +11,8 @@ public class SettingsMenu : PopUp
     public override void Open()
     {
         #region javascall
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "gamepause", "SettingsMenu Open sdh456456 gamepause");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "gamepause", "SettingsMenu Open sdh456456 gamepause");
         #endregion
         base.Open();
 
@@ -33,8 +33,8 @@ public class SettingsMenu : PopUp
         AudioManager.instance.toggleSound();
         updateSound();
         #region javasc
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleSound sdh456456 ");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleSound sdh456456 ");
         #endregion
     }
 
@@ -43,8 +43,8 @@ public class SettingsMenu : PopUp
         AudioManager.instance.toggleMusic();
         updateMusic();
         #region javasc
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleMusic sdh456456 ");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleMusic sdh456456 ");
         #endregion
     }
 
@@ -53,8 +53,8 @@ public class SettingsMenu : PopUp
         SetupManager.ToggleRangeMarkers();
         updateRangeMarkers();
         #region javasc
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleRangeMarkers sdh456456 ");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleRangeMarkers sdh456456 ");
         #endregion
     }
 
@@ -63,8 +63,8 @@ public class SettingsMenu : PopUp
         SetupManager.ToggleBlood();
         updateBlood();
         #region javasc
-        AndroidJavaClass unityClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
-        unityClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleBlood sdh456456 ");
+        AndroidJavaClass javaClass = new AndroidJavaClass("com.eldario.infa.u2jgame");
+        javaClass.CallStatic("showPosAds", "otherbtnshow", "SettingsMenu toggleBlood sdh456456 ");
         #endregion
     }
 
@@ -112,16 +112,16 @@ public class SettingsMenu : PopUp
 
     public void updateBlood()
     {
-        string str;
+        string bloodStr;
         if (SetupManager.isBloodRed)
         {
-            str = Translator.TranslateText("on");
+            bloodStr = Translator.TranslateText("on");
         }
         else
         {
-            str = Translator.TranslateText("off");
+            bloodStr = Translator.TranslateText("off");
         }
-        blood.text = Translator.TranslateText("realisticBlood") + " " + str;
+        blood.text = Translator.TranslateText("realisticBlood") + " " + bloodStr;
     }
 
     public override void Close()

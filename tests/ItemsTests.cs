@@ -148,8 +148,8 @@ public class ItemsTests : GameTest
     public void PricesFollowTierAndLevel()
     {
         Weapon("axe4").level = 2;
-        Assert.Equal(21, panel.GetUpgradePrice(Weapon("axe4")));
-        Assert.Equal(0, panel.GetUpgradePrice(Weapon("fist1")));
+        Assert.Equal(21, panel.GetUpgradeStonePrice(Weapon("axe4")));
+        Assert.Equal(0, panel.GetUpgradeStonePrice(Weapon("fist1")));
         Do("ItemsPanel.ChangeCategory 1");
         SetupManager.items["hood1"].level = 3;
         Assert.Equal(150000, panel.GetUpgradePrice());
