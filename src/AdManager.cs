@@ -67,7 +67,7 @@ public class AdManager : MonoBehaviour {
 		{	
 			if(SetupManager.doubledSoulAmount > 0)
 			{	
-				EconomyManager.GetInstance().GainSoul((ObscuredInt)SetupManager.doubledSoulAmount);
+				EconomyManager.GetInstance().GainSoul(SetupManager.doubledSoulAmount);
 				EconomyManager.GetInstance().SaveSouls();
 				GotRewardPopup.instance.SetReward(true, 102,SetupManager.doubledSoulAmount);
 				GotRewardPopup.instance.Open();

@@ -152,8 +152,6 @@ public class AudioManager : MonoBehaviour {
     {
         if (soundOn)
         {
-            int itemID = (int)SetupManager.items[(string)SetupManager.data.itemCategories[0].equippedItemId].level;
-
             swingSource.clip = swingClips[Random.Range(0, swingClips.Length)];
             swingSource.Play();
         }
@@ -165,7 +163,7 @@ public class AudioManager : MonoBehaviour {
         {
             SetupManager.Item item = SetupManager.items[(string)SetupManager.data.itemCategories[0].equippedItemId];
             int subCategoryId = item.subCategory;
-            bool fist = (item.id == "fist1") ? true : false;
+            bool fist = item.id == "fist1";
             AudioClip[] hitClips = unarmedHitClips;
             // Subcategory 0 uses claw clips unless the item is "fist1". Any subcategory not listed
             // keeps the unarmed clips.
@@ -205,11 +203,7 @@ public class AudioManager : MonoBehaviour {
     {
         if (soundOn)
         {
-            AudioClip[] hitClips;
-
-            hitClips = unarmedHitClips;
-
-            hitSource.clip = hitClips[Random.Range(0, hitClips.Length)];
+            hitSource.clip = unarmedHitClips[Random.Range(0, unarmedHitClips.Length)];
 
             hitSource.Play();
 
@@ -272,13 +266,9 @@ public class AudioManager : MonoBehaviour {
     {
         if (soundOn)
         {
-            float pitchHolder = 1;
-
             // Hit and swing pitch follows Time.timeScale, so slow time lowers their pitch.
-            pitchHolder = Time.timeScale;
-
-            hitSource.pitch = pitchHolder;
-            swingSource.pitch = pitchHolder;
+            hitSource.pitch = Time.timeScale;
+            swingSource.pitch = Time.timeScale;
         }
 
         if (musicOn)

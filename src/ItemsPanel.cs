@@ -479,7 +479,7 @@ public class ItemsPanel : MonoBehaviour{
 		upgradePopup.title.text = Translator.TranslateText(item.id+"Name");
 		// The stone for a subCategory is at packItems index subCategory + 5, e.g. subCategory 1
 		// uses index 6.
-		upgradeStoneImage.sprite = Resources.Load<Sprite>("Graphics/Stones/"+SetupManager.data.packItems[3+item.subCategory+2].id);
+		upgradeStoneImage.sprite = Resources.Load<Sprite>("Graphics/Stones/"+SetupManager.data.packItems[item.subCategory + 5].id);
 		upgradeStoneImage.SetNativeSize();
 		// Soul upgrades stop at level 4. Past that the soul button is disabled and the price shows
 		// "-".
@@ -498,7 +498,7 @@ public class ItemsPanel : MonoBehaviour{
 			}
 			upgradePopup.amounts[0].text = ToolManager.instance.SetNumberFormat(price);
 		}
-		if(SetupManager.data.packItems[3+item.subCategory+2].amount < GetUpgradeStonePrice(item)){
+		if(SetupManager.data.packItems[item.subCategory + 5].amount < GetUpgradeStonePrice(item)){
 			upgradePopup.buttons[1].interactable = false;
 		}
 		else{
@@ -612,9 +612,9 @@ public class ItemsPanel : MonoBehaviour{
 			}
 		}else{
 			// The stone count is checked before Use, so it is never drawn below the cost.
-			if(SetupManager.data.packItems[3+item.subCategory+2].amount >= GetUpgradeStonePrice(item)){
+			if(SetupManager.data.packItems[item.subCategory + 5].amount >= GetUpgradeStonePrice(item)){
 				canBuy = true;
-				SetupManager.data.packItems[3+item.subCategory+2].Use(GetUpgradeStonePrice(item));
+				SetupManager.data.packItems[item.subCategory + 5].Use(GetUpgradeStonePrice(item));
 			}
 		}
 

@@ -60,7 +60,7 @@ public class LeaderboardsPanel : MonoBehaviour
 			index++;
 		}
         loadingObject.SetActive(true);
-        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, new HttpManager.Callback(OnLoadComplete));
+        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, OnLoadComplete);
         SetTexts();
         // Zero means "not yet captured", so the grid's resting position is recorded once and later
         // scrolling is measured from it.
@@ -77,7 +77,7 @@ public class LeaderboardsPanel : MonoBehaviour
 		loadingObject.SetActive(true);
 
         isNormal = !isNormal;
-        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, new HttpManager.Callback(OnLoadComplete));
+        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, OnLoadComplete);
         SetTexts();
         SetTimeLeftText();
     }
@@ -87,7 +87,7 @@ public class LeaderboardsPanel : MonoBehaviour
         loadingObject.SetActive(true);
 
 		isOverall = !isOverall;
-        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, new HttpManager.Callback(OnLoadComplete));
+        HttpManager.instance.GetLeaderboardsData(isNormal, isOverall, OnLoadComplete);
         SetTexts();
         SetTimeLeftText();
     }
@@ -211,7 +211,7 @@ public class LeaderboardsPanel : MonoBehaviour
                         {
                             // Weekly rewards depend on whether a duel was played this week; the
                             // daily case always passes true.
-                            weeklyRewards.SetPercentage(leaderboard[i].totalCount, leaderboard[i].ranking, 1 == leaderboard[i].playedDuelThisWeek, false);
+                            weeklyRewards.SetPercentage(leaderboard[i].totalCount, leaderboard[i].ranking, leaderboard[i].playedDuelThisWeek == 1, false);
                         }
                     }
                 }

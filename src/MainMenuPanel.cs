@@ -26,7 +26,7 @@ public class MainMenuPanel : MonoBehaviour
         // that id.
         if (SetupManager.socialId != null)
             {
-                HttpManager.instance.GetStartupData(new HttpManager.Callback(SetupManager.OnPlayerData));
+                HttpManager.instance.GetStartupData(SetupManager.OnPlayerData);
             }
     }
 

@@ -70,12 +70,11 @@ public class MatchmakingManager : PunBehaviour
 		// Handles at most one message per frame and recycles it to Lidgren's pool after use.
 		if ((this.message = this.client.ReadMessage()) != null)
 		{
-			NetIncomingMessageType messageType = this.message.MessageType;
-			switch (messageType)
+			switch (this.message.MessageType)
 			{
 			case NetIncomingMessageType.Data:
 			{
-				int tag = (int)this.message.ReadByte();
+				int tag = this.message.ReadByte();
 				// Only messages tagged 75 carry a room assignment; any other tag is ignored.
 				if (tag != 75)
 				{

@@ -221,7 +221,7 @@ public class PacksPanel : MonoBehaviour
         {
             buyPackPopup.Open();
 
-            buyPackPopup.title.text = Translator.TranslateText("buyFor") + " " + SetupManager.data.packs[index].price + " " + Translator.TranslateText("jades"); ;
+            buyPackPopup.title.text = Translator.TranslateText("buyFor") + " " + SetupManager.data.packs[index].price + " " + Translator.TranslateText("jades");
             if (index == 0)
             {
                 buyPackPopup.description.text = "2 random buff stones x1\n3 random upgrade stones x1";

@@ -20,7 +20,7 @@ public class RewardsListPopup : PopUp
             }
             else
             {
-                percentage = (int)(((float)ranking / (float)totalNumber) * 100 + 0.5f);
+                percentage = (int)((float)ranking / totalNumber * 100 + 0.5f);
 
                 if (percentage > 100)
                 {
@@ -57,7 +57,7 @@ public class RewardsListPopup : PopUp
         }
         else
         {
-            percentage = (int)(((float)ranking / (float)totalNumber) * 100 + 0.5f);
+            percentage = (int)((float)ranking / totalNumber * 100 + 0.5f);
 
             if (percentage > 100)
             {

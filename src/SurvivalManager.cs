@@ -157,7 +157,7 @@ public class SurvivalManager : MonoBehaviour
 		// 0 toward 100 with deltaTime 0.016, the first step gives 4.8, shown as 5.
 		if(soulsGainedVisual != (int)soulsGained)
 		{
-			soulsGainedVisual = (int)Mathf.Ceil(Mathf.Lerp((float)soulsGainedVisual, (int)soulsGained , Time.deltaTime * 3));
+			soulsGainedVisual = (int)Mathf.Ceil(Mathf.Lerp(soulsGainedVisual, (int)soulsGained , Time.deltaTime * 3));
 			soulsGainedText.text = ToolManager.instance.SetNumberFormat(soulsGainedVisual);
 			scoreText.text = ToolManager.instance.SetNumberFormat((int)score);
 		}
@@ -217,11 +217,11 @@ public class SurvivalManager : MonoBehaviour
 		// The score stone raises points per kill from 8x to 10x, which is 25% more.
 		if(scoreStoneUsed)
 		{
-			score += (int)((enemyKillInfo.score * 10f));
+			score += (int)(enemyKillInfo.score * 10f);
 		}
 		else
 		{
-			score += (int)((enemyKillInfo.score * 8f));
+			score += (int)(enemyKillInfo.score * 8f);
 		}
 		
 		++enemyKilled;
