@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Persistent ad helper. gameOverCount is static, so it spans scenes but resets on app restart.
